@@ -13,7 +13,7 @@ public class ClickScene : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (clickAnywhere && Input.GetMouseButtonDown(0)) {
+        if (clickAnywhere && UnityEngine.Input.GetMouseButtonDown(0)) {
             SceneManager.LoadScene(sceneName);
         }
     }

@@ -392,7 +392,7 @@ public class Control : MonoBehaviour, IComparer<PlayerData>
                     Destroy(playerHands[i].gameObject);
                 }
                 // Human players and empty slots get no ML agent.
-                if (!playerData[i].isPlaying || playerData[i].humanOrCPU == HumanOrCPU.HUMAN)
+                if (!playerData[i].isPlaying || playerData[i].humanOrCPU == HumanOrCPU.human)
                 {
                     Destroy(agentManager.GetAgent(playerData[i].playerNum).gameObject);
                 }

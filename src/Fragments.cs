@@ -242,7 +242,7 @@ public class Fragments : MonoBehaviour
             control.animationFragmentHandler.StartNext();
         }
 
-        control.piecePositions[parms[0]].doJumpType(JumpType.full);
+        control.piecePositions[parms[0]].doJumpType(JumpType.fullHeight);
 
         //Wait for the full jump to end
         while (control.piecePositions[parms[0]].jumpLock == true)
@@ -293,7 +293,7 @@ public class Fragments : MonoBehaviour
         control.requestInputHandler.boughtAnything = false;
 
         // get input for entering shop
-        Input req = control.requestInputHandler.AllowedToEnterShop(parms[0]) ? Input.PlayerTurn : Input.PlayerTurnCantShop;
+        Input req = control.requestInputHandler.AllowedToEnterShop(parms[0]) ? Input.TurnStart : Input.TurnStartNoShop;
 
         control.requestInputHandler.RequestInput(req, parms[0]);
 
@@ -1292,11 +1292,11 @@ public class Fragments : MonoBehaviour
         //Prepare leap-up animation
         if (parms[9] == 1)
         {
-            control.piecePositions[parms[1]].doJumpType(JumpType.full);
+            control.piecePositions[parms[1]].doJumpType(JumpType.fullHeight);
         }
         if (parms[9] == 2)
         {
-            control.piecePositions[parms[1]].doJumpType(JumpType.full);
+            control.piecePositions[parms[1]].doJumpType(JumpType.fullHeight);
         }
 
         // A zero-step move with an explicit slot only reorders the piece within its own space, as

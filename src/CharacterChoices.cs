@@ -1,0 +1,1 @@
+public enum CharacterChoices { Mario, Luigi, Peach, Toad, Scat }
