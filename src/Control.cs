@@ -193,7 +193,8 @@ public class Control : MonoBehaviour, IComparer<PlayerData>
     /// <summary>
     /// The order here matters. Player data must be loaded before occupancy and piece positions read
     /// boardPosition. The intro fragments are pushed to the front, so they run in reverse order of
-    /// enqueueing: ActivateAgentsAfterIntro first, then PrePlayerTurnStart, then PlayerTurnStart.
+    /// enqueueing: IntroAnimation first, then ActivateAgentsAfterIntro, then PrePlayerTurnStart, then
+    /// PlayerTurnStart.
     /// </summary>
     public void Awake()
     {
@@ -277,6 +278,7 @@ public class Control : MonoBehaviour, IComparer<PlayerData>
         animationFragmentHandler.EnqueueFragmentFront(new AnimationFragmentHandler.AnimationFragment(fragments.PlayerTurnStart), new int[] { currentPlayerTurn });
         animationFragmentHandler.EnqueueFragmentFront(new AnimationFragmentHandler.AnimationFragment(fragments.PrePlayerTurnStart), new int[] { currentPlayerTurn });
         animationFragmentHandler.EnqueueFragmentFront(new AnimationFragmentHandler.AnimationFragment(fragments.ActivateAgentsAfterIntro), new int[0]);
+        animationFragmentHandler.EnqueueFragmentFront(new AnimationFragmentHandler.AnimationFragment(fragments.IntroAnimation), new int[0]);
     }
 
     [SerializeField]

@@ -303,7 +303,7 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        // Each text on an active object that settles on a new non-empty value is shown once.
+        // Each text shown on an active object that settles on a new non-empty value is written out once.
         static void ShowTexts()
         {
             foreach (GameObject go in objects)
@@ -311,8 +311,10 @@ namespace UnityEngine
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 foreach (Component c in go.components)
                 {
-                    string text = c is Text t ? t.text : c is TextMesh tm ? tm.text : null;
                     if (c is not Text && c is not TextMesh) continue;
+                    // A text whose renderer is off is not on screen.
+                    MeshRenderer mesh = go.GetComponent<MeshRenderer>();
+                    string text = c is Text t ? (t.enabled ? t.text : null) : mesh == null || mesh.enabled ? ((TextMesh)c).text : null;
                     if (!shownTexts.TryGetValue(c, out string[] seen))
                     {
                         shownTexts[c] = new[] { text, null };
