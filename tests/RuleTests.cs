@@ -124,8 +124,10 @@ public class RuleTests
         Assert.Equal(new List<int> { 1, 2 }, c.getNearestPlayers(0));
         c.playerData[3].reachedEnd = false;
         c.playerData[3].isPlaying = false;
+        At(c, 3, 7);
         Assert.Equal(new List<int> { 1, 2 }, c.getNearestPlayers(0));
         c.playerData[3].isPlaying = true;
+        At(c, 3, 11);
         Assert.Equal(new List<int> { 3 }, c.getNearestPlayers(0));
     }
 
@@ -133,10 +135,11 @@ public class RuleTests
     public void CardOptionsAddOneForeignAnswerExceptTwoChoiceAndActionCards()
     {
         Random.InitState(7);
-        string[] own = BoardData.getMultipleChoice("blue0");
-        for (int i = 0; i < 30; i++)
+        // blue9 shares answers with four other cards, so a drawn duplicate is likely.
+        string[] own = BoardData.getMultipleChoice("blue9");
+        for (int i = 0; i < 100; i++)
         {
-            string[] options = BoardData.getCardOptions("blue", 0);
+            string[] options = BoardData.getCardOptions("blue", 9);
             Assert.Equal(own.Length + 1, options.Length);
             Assert.Equal(own, options[..own.Length]);
             Assert.DoesNotContain(options[own.Length], own);
@@ -193,15 +196,16 @@ public class RuleTests
         m.playerData = new[]
         {
             new SelectAPlayerData(IsPlaying.yes, CharacterChoices.Mario, HumanOrCPU.human, 50),
-            new SelectAPlayerData(IsPlaying.yes, CharacterChoices.Luigi, HumanOrCPU.human, 50),
-            new SelectAPlayerData(IsPlaying.no, CharacterChoices.Peach, HumanOrCPU.human, 50),
+            new SelectAPlayerData(IsPlaying.no, CharacterChoices.Luigi, HumanOrCPU.human, 50),
+            new SelectAPlayerData(IsPlaying.yes, CharacterChoices.Peach, HumanOrCPU.human, 50),
             new SelectAPlayerData(IsPlaying.yes, CharacterChoices.Toad, HumanOrCPU.human, 50),
         };
-        Assert.Equal(CharacterChoices.Peach, m.getNextAvailableCharacter(CharacterChoices.Mario, false));
-        Assert.Equal(CharacterChoices.Scat, m.getNextAvailableCharacter(CharacterChoices.Peach, false));
-        Assert.Equal(CharacterChoices.Peach, m.getNextAvailableCharacter(CharacterChoices.Scat, false));
+        // Free: Luigi and Scat.
+        Assert.Equal(CharacterChoices.Luigi, m.getNextAvailableCharacter(CharacterChoices.Mario, false));
+        Assert.Equal(CharacterChoices.Scat, m.getNextAvailableCharacter(CharacterChoices.Luigi, false));
+        Assert.Equal(CharacterChoices.Luigi, m.getNextAvailableCharacter(CharacterChoices.Scat, false));
         Assert.Equal(CharacterChoices.Scat, m.getNextAvailableCharacter(CharacterChoices.Scat, true));
-        Assert.Equal(CharacterChoices.Peach, m.getNextAvailableCharacter(CharacterChoices.Toad, true));
+        Assert.Equal(CharacterChoices.Luigi, m.getNextAvailableCharacter(CharacterChoices.Toad, true));
     }
 
     [Fact]
