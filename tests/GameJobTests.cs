@@ -30,5 +30,13 @@ public class GameJobTests
         Assert.All(new[] { 0, 1, 2 }, p => Assert.Equal(0, control.playerData[p].boardPosition));
         Assert.Equal("Mario, roll the dice", GameObject.Find("Guidance").GetComponent<Text>().text);
         Assert.Equal(new[] { "dice" }, control.requestInputHandler.inputOptionList);
+
+        // Training plays the intro too, before the first CPU turn asks its agent.
+        Play.Start("InGame");
+        Play.Frames(2);
+        Assert.Null(GameObject.Find("blue"));
+        Assert.True(Play.Until(() => InputAllowed.requestingInput));
+        Assert.NotNull(GameObject.Find("blue"));
+        Assert.All(Play.Control.playerData, p => Assert.Equal(0, p.boardPosition));
     }
 }
