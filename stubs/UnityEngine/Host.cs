@@ -303,18 +303,18 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        // Each text shown on an active object that settles on a new non-empty value is written out once.
+        // Each text shown on an active object that settles on a new non-empty value is written out once; those
+        // of one frame from the top of the screen down.
         static void ShowTexts()
         {
+            List<Component> settled = new List<Component>();
             foreach (GameObject go in objects)
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 foreach (Component c in go.components)
                 {
                     if (c is not Text && c is not TextMesh) continue;
-                    // A text whose renderer is off is not on screen.
-                    MeshRenderer mesh = go.GetComponent<MeshRenderer>();
-                    string text = c is Text t ? (t.enabled ? t.text : null) : mesh == null || mesh.enabled ? ((TextMesh)c).text : null;
+                    string text = Shown(c) ? c is Text t ? t.text : ((TextMesh)c).text : null;
                     if (!shownTexts.TryGetValue(c, out string[] seen))
                     {
                         shownTexts[c] = new[] { text, null };
@@ -323,11 +323,28 @@ namespace UnityEngine
                     if (text == seen[0] && text != seen[1] && !string.IsNullOrEmpty(text))
                     {
                         seen[1] = text;
-                        Output(go.name + ": " + text);
+                        settled.Add(c);
                     }
                     seen[0] = text;
                 }
             }
+            foreach (Component c in settled.OrderBy(c => -c.transform.position.y).ThenBy(c => c.transform.position.x))
+            {
+                Output(c.name + ": " + shownTexts[c][1]);
+            }
+        }
+
+        // A text is off screen when its graphic or renderer is off, or a canvas group above it is see-through.
+        static bool Shown(Component c)
+        {
+            MeshRenderer mesh = c.GetComponent<MeshRenderer>();
+            if (c is Text t ? !t.enabled : mesh != null && !mesh.enabled) return false;
+            for (Transform up = c.transform; up != null; up = up.parent)
+            {
+                CanvasGroup group = up.GetComponent<CanvasGroup>();
+                if (group != null && group.alpha <= 0f) return false;
+            }
+            return true;
         }
 
         internal static T Clone<T>(T original, Transform parent, bool placed, Vector3 position, Quaternion rotation) where T : Object
