@@ -191,8 +191,6 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
     }
 
     public struct Rect
@@ -239,9 +237,6 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
-
-        public static bool Approximately(float a, float b) =>
-            System.MathF.Abs(b - a) < Max(1e-6f * Max(System.MathF.Abs(a), System.MathF.Abs(b)), float.Epsilon * 8f);
     }
 
     public static class Random
