@@ -27,16 +27,25 @@ public static class Program
 
     /// <summary>
     /// In InGame the game waits once input is allowed and the guidance text has finished typing;
-    /// the other scenes wait at once.
+    /// the other scenes wait once the last line's texts, and those of a scene it loaded, are written.
     /// </summary>
     public class Waiting
     {
         bool allowedBefore;
         string guidanceBefore;
+        string sceneBefore;
+        int loadedAt, readAt = -1;
 
         public bool ForPerson()
         {
-            if (Host.scene != "InGame") return true;
+            if (Host.scene != sceneBefore) loadedAt = Host.frameCount;
+            sceneBefore = Host.scene;
+            if (Host.scene != "InGame")
+            {
+                if (Host.frameCount != readAt && Host.frameCount < Math.Max(loadedAt, readAt) + 2) return false;
+                readAt = Host.frameCount;
+                return true;
+            }
             bool allowed = InputAllowed.inputAllowed();
             GameObject guidance = GameObject.Find("Guidance");
             string text = guidance == null ? null : guidance.GetComponent<Text>().text;
