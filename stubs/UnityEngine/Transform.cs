@@ -10,7 +10,13 @@ namespace UnityEngine
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
         Vector3 localPos;
-        Quaternion localRot = Quaternion.identity;
+        Quaternion unitRot = Quaternion.identity;
+        // Kept of unit length when set, as the engine keeps it.
+        Quaternion localRot
+        {
+            get { return unitRot; }
+            set { float n = MathF.Sqrt(Quaternion.Dot(value, value)); unitRot = n == 0 ? value : new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n); }
+        }
         Vector3 localScl = Vector3.one;
 
         internal Transform root() { return parentTransform == null ? this : parentTransform.root(); }
