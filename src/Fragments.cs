@@ -2253,7 +2253,7 @@ public class Fragments : MonoBehaviour
                         int answerInt = (int)Char.GetNumericValue(answer[0]);
                         string answerStr = answer.Substring(1);
                         // answerInt is -1 when the first character is not a digit.
-                        if (answerInt != -1 && answerInt != parms[0] && control.playerData[answerInt].isPlaying && answerStr != null)
+                        if (answerInt != -1 && answerInt != parms[0] && control.playerData[answerInt].isPlaying && answerStr != null && control.cardPiles.peekACard(answer) > 0)
                         {
                             //Check for actual powerups
                             if (answerStr == "redmushroom" ||
@@ -2336,7 +2336,7 @@ public class Fragments : MonoBehaviour
                 yield return null;
                 string answer = control.getLastClicked();
                 //Check if the card is the player's own and it's valid
-                if (answer != null && (Char.GetNumericValue(answer[0]) == parms[0]))
+                if (answer != null && (Char.GetNumericValue(answer[0]) == parms[0]) && control.cardPiles.peekACard(answer) > 0)
                 {
                     // Star is not accepted here, so its case below is never reached.
                     if ((answer.Substring(1) == "redmushroom") || (answer.Substring(1) == "bluemushroom") || ((answer.Substring(1) == "fireflower") && !control.playerData[parms[0]].hasFireflowerPower) || (answer.Substring(1) == "blooper"))

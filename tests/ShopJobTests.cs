@@ -244,7 +244,7 @@ public class ShopJobTests
         Click("2coin");
         Assert.Equal(new[] { 1, 2, 1 }, Counts("0coin", "1coin", "2coin"));
 
-        // Space 30: any opponent's power-up.
+        // Space 30: any opponent's power-up; an empty pile is no answer.
         Begin(2, 4);
         Cards.Move("sstar", "1star");
         Cards.Move("sredmushroom", "1redmushroom");
@@ -252,8 +252,22 @@ public class ShopJobTests
         Land(30);
         Assert.Equal("Mario, choose which powerup to steal", Guidance());
         Assert.Equal(new[] { "1redmushroom", "1star" }, Options().OrderBy(o => o));
+        Click("1blooper");
+        Assert.Equal("Mario, choose which powerup to steal", Guidance());
         Click("1star");
         Assert.Equal(new[] { 1, 0, 1 }, Counts("0star", "1star", "1redmushroom"));
+
+        // Space 27: one of one's own power-ups, and not from an empty pile.
+        Begin(2, 4);
+        Cards.Move("sredmushroom", "0redmushroom");
+        Cards.Move("sbluemushroom", "0bluemushroom");
+        Play.UntilWaiting();
+        Land(27);
+        Assert.Equal("Mario, use one of your powerups", Guidance());
+        Click("0blooper");
+        Assert.Equal("Mario, use one of your powerups", Guidance());
+        Click("0redmushroom");
+        Assert.Equal(new[] { 0, 1 }, Counts("0redmushroom", "0bluemushroom"));
 
         // Space 13: 4 coins or a blue mushroom.
         Begin(2, 4);
