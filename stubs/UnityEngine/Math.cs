@@ -168,9 +168,13 @@ namespace UnityEngine
                 wa = System.MathF.Sin((1f - t) * theta) / s;
                 wb = System.MathF.Sin(t * theta) / s;
             }
-            var r = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-            float n = System.MathF.Sqrt(Dot(r, r));
-            return n > 0f ? new Quaternion(r.x / n, r.y / n, r.z / n, r.w / n) : identity;
+            return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
+        }
+
+        internal static Quaternion Normalize(Quaternion q)
+        {
+            float n = System.MathF.Sqrt(Dot(q, q));
+            return n > 0f ? new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n) : identity;
         }
 
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)

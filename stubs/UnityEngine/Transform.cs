@@ -15,7 +15,7 @@ namespace UnityEngine
         Quaternion localRot
         {
             get { return unitRot; }
-            set { float n = MathF.Sqrt(Quaternion.Dot(value, value)); unitRot = n == 0 ? value : new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n); }
+            set { unitRot = Quaternion.Normalize(value); }
         }
         Vector3 localScl = Vector3.one;
 
