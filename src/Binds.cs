@@ -35,9 +35,12 @@ public class Binds : IComparer<int>
     }
     /// <summary>
     /// Within the first bind holding both players, whichever one appears earlier sorts first.
-    /// Returns 0 when no bind holds both.
+    /// Returns 0 for the same player, or when no bind holds both.
     /// </summary>
     public int Compare(int p1, int p2) {
+        if (p1 == p2) {
+            return 0;
+        }
         foreach (List<int> bind in bindList) {
             for (int i = 0; i < bind.Count; i++) {
                 if (bind[i] == p1 && bind.Contains(p2)) {

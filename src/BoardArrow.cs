@@ -81,6 +81,7 @@ public class BoardArrow : MonoBehaviour , Wiggle
         float wiggleSpeed = 5f;   // Wiggle speed (adjust as needed)
 
         float elapsedTime = 0f;   // Elapsed time since the start of wiggle
+        Quaternion startRotation = transform.localRotation; // The camera-facing rotation from Initialize
 
         while (elapsedTime < totalDuration)
         {
@@ -90,7 +91,7 @@ public class BoardArrow : MonoBehaviour , Wiggle
             float angle = Mathf.Sin(t * Mathf.PI * wiggleSpeed) * maxAngle * (1 - t);
 
             // Apply the wiggle by rotating the object locally
-            transform.localEulerAngles = new Vector3(0f, 0f, angle);
+            transform.localRotation = startRotation * Quaternion.Euler(0f, 0f, angle);
 
             // This uses unscaled Time.deltaTime, unlike grow and shrink, which use
             // control.deltaWithScale.
@@ -100,7 +101,7 @@ public class BoardArrow : MonoBehaviour , Wiggle
         }
 
         // Reset the object's rotation to its original state
-        transform.localEulerAngles = Vector3.zero;
+        transform.localRotation = startRotation;
     }
 
 }

@@ -160,10 +160,10 @@ public class BoardData
         // card's answers. Action cards drawn here give an empty list and are skipped.
         while (true)
         {
-            cardSlot = getMultipleChoice(allColorCards[Random.Range(0, allColorCards.Length - 1)]);
+            cardSlot = getMultipleChoice(allColorCards[Random.Range(0, allColorCards.Length)]);
             if (cardSlot.Length > 0)
             {
-                thirdAnswer = cardSlot[Random.Range(0, cardSlot.Length - 1)];
+                thirdAnswer = cardSlot[Random.Range(0, cardSlot.Length)];
                 if (!stringArrayContains(correctAnswer, thirdAnswer))
                 {
                     break;

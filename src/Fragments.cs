@@ -1310,7 +1310,7 @@ public class Fragments : MonoBehaviour
                 // The piece is removed before the insert, so the index in parms[8] refers to the
                 // list without it.
                 control.spaceOccupancy[startBoardPosition].Insert(parms[8], parms[1]);
-                control.binds.EnforceBind(control.spaceOccupancy[parms[8]]);
+                control.binds.EnforceBind(control.spaceOccupancy[startBoardPosition]);
                 control.piecePositions[parms[1]].isDynamMoving = true;
             }
             else

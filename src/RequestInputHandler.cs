@@ -27,8 +27,8 @@ public class RequestInputHandler : MonoBehaviour
         control = (Control)GetComponent(typeof(Control));
         guidanceText = GameObject.Find("Guidance").GetComponent<Text>();
         guidanceTextShadow = GameObject.Find("GuidanceShadow").GetComponent<Text>();
-        inputClosed = new UnityEvent();
-        inputOpen = new UnityEvent();
+        inputClosed ??= new UnityEvent();
+        inputOpen ??= new UnityEvent();
     }
 
     private void Update()

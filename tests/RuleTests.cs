@@ -216,6 +216,7 @@ public class RuleTests
         Assert.Equal(-1, b.Compare(2, 0));
         Assert.Equal(1, b.Compare(3, 0));
         Assert.Equal(0, b.Compare(1, 2));
+        Assert.Equal(0, b.Compare(2, 2));
 
         b.AddBind(new List<int> { 3, 1 });
         b.control = Game(4);
