@@ -129,7 +129,7 @@ public class ColorCard : MonoBehaviour
 
         float maxLength = 0.0f;
         for (int i = 0; i < options.Length; i++) {
-            Rect rect1 = ((RectTransform)cardOptions[i].GetComponent<RectTransform>()).rect;
+            Rect rect1 = cardOptions[i].GetComponent<RectTransform>().rect;
             float width1 = rect1.width * cardOptions[i].GetComponent<RectTransform>().localScale.x;
             if (width1 > maxLength) {
                 maxLength = width1;
@@ -232,7 +232,7 @@ public class ColorCard : MonoBehaviour
             for (int i = 0; i < options.Length; i++){
                 cardOptions[i].transform.SetParent(mask.transform);
                 cardOptions[i].transform.localPosition = shuffled[i];
-                Rect rect = ((RectTransform)cardOptions[i].GetComponent<RectTransform>()).rect;
+                Rect rect = cardOptions[i].GetComponent<RectTransform>().rect;
                 float width = rect.width;
                 optionGoalPositions[i] = cardOptions[i].transform.localPosition;
                 // Each option starts one width to the left and slides in, fading with the same

@@ -87,13 +87,13 @@ public class DynamicPlayerHand : MonoBehaviour
 
         // Cards are laid out from one card width past this object, then the whole row is shifted
         // back by half its length so it ends up centred on this object.
-        startPosition = transform.position + transform.right * (REGULAR_CARD_WIDTH + 0.08f); //Padding
+        startPosition = transform.position + transform.right * (REGULAR_CARD_WIDTH + PADDING_BETWEEN_PILES);
         for (int i = 0; i < 6; i++)
         {
             if (control.cardPiles.getAbsolute(childCards[i].name) > 0)
             {
                 positionsToGo[i] = startPosition;
-                startPosition += transform.right * (REGULAR_CARD_WIDTH + 0.08f); //Padding
+                startPosition += transform.right * (REGULAR_CARD_WIDTH + PADDING_BETWEEN_PILES);
 
                 if (i == 5 && !control.cardPiles.handHasOnlyCoin(playerNum))
                 {

@@ -148,7 +148,7 @@ public class EndControl : MonoBehaviour
         // is 0 * infinity, which is NaN. With two or more, place 1 maps to 92.6 and the last place
         // to -38.3; for example, with four players place 2 gives a lerp factor of 1/3, about 49.0.
         float change = 1f / (numPlayersPlaying - 1);
-        return Mathf.Lerp(92.6f, -38.3f, ((float)place - 1f) * change);
+        return Mathf.Lerp(92.6f, -38.3f, (place - 1f) * change);
     }
 
     // Update is called once per frame

@@ -499,8 +499,7 @@ public class Fragments : MonoBehaviour
         //Piece movement
         control.animationFragmentHandler.EnqueueFragmentFront(MovePlayer, new int[] { 0, -1, 9, 0, 0, -1, parms[0], 0, -1, 1 });
         control.animationFragmentHandler.EnqueueFragmentFront(BlooperExplode, new int[] { });
-        // Input mode 4 is the input kind cast in ChoosePlayer.
-        control.animationFragmentHandler.EnqueueFragmentFront(ChoosePlayer, new int[] { parms[0], 4 });
+        control.animationFragmentHandler.EnqueueFragmentFront(ChoosePlayer, new int[] { parms[0], (int)Input.ChoosePlayerForBlooper });
 
         yield return null;
 
@@ -976,8 +975,8 @@ public class Fragments : MonoBehaviour
         {
             string cardStartString = BoardData.getCardByInt(parms[0]);
             string cardEndString = BoardData.getCardByInt(parms[1]);
-            var startingCard = GameObject.Find(cardStartString); //startCardObject
-            var endingCard = GameObject.Find(cardEndString); //endCardObject
+            var startingCard = GameObject.Find(cardStartString);
+            var endingCard = GameObject.Find(cardEndString);
             var startingCardScript = startingCard.GetComponent<MoveCardWaypoint>();
             var cardEndWaypoint = endingCard.GetComponent<MoveCardWaypoint>();
             var startingPosAndRot = startingCardScript.GetWaypoint();
@@ -1969,7 +1968,7 @@ public class Fragments : MonoBehaviour
                 break;
             case "yellow15":
                 control.animationFragmentHandler.EnqueueFragmentFront(SwapCurrentPlayerWithLastChosen, new int[] { parms[0] });
-                control.animationFragmentHandler.EnqueueFragmentFront(ChoosePlayer, new int[] { parms[0], 5 });
+                control.animationFragmentHandler.EnqueueFragmentFront(ChoosePlayer, new int[] { parms[0], (int)Input.ChoosePlayerSwitchWithOpponent });
                 break;
             case "yellow16":
                 // Straight to space 0.
@@ -2063,7 +2062,7 @@ public class Fragments : MonoBehaviour
                 break;
             case 16:
                 control.animationFragmentHandler.EnqueueFragmentFront(MovePlayer, new int[] { 0, -1, 4, 0, 0, -1, parms[0], 0, -1, 0 });
-                control.animationFragmentHandler.EnqueueFragmentFront(ChoosePlayer, new int[] { parms[0], 6 });
+                control.animationFragmentHandler.EnqueueFragmentFront(ChoosePlayer, new int[] { parms[0], (int)Input.ChoosePlayerGoBack4Spaces });
                 break;
             case 17:
                 control.animationFragmentHandler.EnqueueFragmentFront(MovePlayer, new int[] { 0, parms[0], 2, 0, 1, -1, parms[0], 0, -1, 0 });

@@ -1,6 +1,6 @@
 /// <summary>
-/// The kinds of input a player can be asked for. ChoosePlayer casts 4, 5 and 6 to the three
-/// ChoosePlayer values, so the order matters.
+/// The kinds of input a player can be asked for. Agents observe the value as a number, so the
+/// order matters.
 /// </summary>
 public enum Input {
     TurnStart,

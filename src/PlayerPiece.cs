@@ -154,8 +154,7 @@ public class PlayerPiece : MonoBehaviour, Wiggle
         // setFlip runs before anything reads getFlip, because the flip state is stored in the
         // shine renderer's flipY.
         setFlip();
-        int sortingOrder = getSortingOrder();
-        mainSpriteRenderer.sortingOrder = sortingOrder;
+        mainSpriteRenderer.sortingOrder = getSortingOrder();
 
         dynam.localPosition = calculateDynamPosition();
 
@@ -263,10 +262,9 @@ public class PlayerPiece : MonoBehaviour, Wiggle
     {
         if (shouldAllowFaceDirection)
         {
-            float f = flip.transform.position.x;
             // A positive value means the piece moved left since the last frame. Zero leaves the
             // facing unchanged.
-            float speed = startX - f;
+            float speed = startX - flip.transform.position.x;
             if (speed < 0)
             {
                 faceDirection(Direction.right);

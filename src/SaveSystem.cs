@@ -9,9 +9,7 @@ public static class SaveSystem {
     private static string filePath = Application.persistentDataPath + "/save.data";
 
     public static void SaveGame() {
-        Data data = DataContainer.data;
-
-        File.WriteAllText(filePath, JsonUtility.ToJson(data));
+        File.WriteAllText(filePath, JsonUtility.ToJson(DataContainer.data));
     }
 
     public static void LoadGame() {

@@ -11,7 +11,7 @@ public class SelectAPlayerData {
         isPlaying = IsPlaying.no;
         character = CharacterChoices.Mario;
         humanOrCPU = HumanOrCPU.human;
-        difficulty = 50;
+        difficulty = MenuControl.defaultDifficulty;
     }
 
     public SelectAPlayerData(IsPlaying i, CharacterChoices c, HumanOrCPU h, int d) {
