@@ -98,12 +98,12 @@ public class AgentManager : MonoBehaviour
     /// Fisher-Yates shuffle: the random index is picked from i to the end, which keeps every order
     /// equally likely.
     /// </summary>
-    private void shuffleAgentsArray(PlayerAgent_4p[] texts) {
-        for (int i = 0; i < texts.Length; i++) {
-       var temp = texts[i];
-       var randomIndex = UnityEngine.Random.Range(i, texts.Length);
-       texts[i] = texts[randomIndex];
-       texts[randomIndex] = temp;
+    private void shuffleAgentsArray(PlayerAgent_4p[] agents) {
+        for (int i = 0; i < agents.Length; i++) {
+       var temp = agents[i];
+       var randomIndex = UnityEngine.Random.Range(i, agents.Length);
+       agents[i] = agents[randomIndex];
+       agents[randomIndex] = temp;
      }
     }
 

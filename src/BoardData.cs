@@ -154,24 +154,24 @@ public class BoardData
         {
             answers[i] = correctAnswer[i];
         }
-        string[] cardSlot;
-        string thirdAnswer;
+        string[] drawnCardAnswers;
+        string extraAnswer;
         // Retries until it draws a card with answers whose chosen string is not already among this
         // card's answers. Action cards drawn here give an empty list and are skipped.
         while (true)
         {
-            cardSlot = getMultipleChoice(allColorCards[Random.Range(0, allColorCards.Length)]);
-            if (cardSlot.Length > 0)
+            drawnCardAnswers = getMultipleChoice(allColorCards[Random.Range(0, allColorCards.Length)]);
+            if (drawnCardAnswers.Length > 0)
             {
-                thirdAnswer = cardSlot[Random.Range(0, cardSlot.Length)];
-                if (!stringArrayContains(correctAnswer, thirdAnswer))
+                extraAnswer = drawnCardAnswers[Random.Range(0, drawnCardAnswers.Length)];
+                if (!stringArrayContains(correctAnswer, extraAnswer))
                 {
                     break;
                 }
             }
         }
         // The drawn answer always goes last, after this card's own answers.
-        answers[correctAnswer.Length] = thirdAnswer;
+        answers[correctAnswer.Length] = extraAnswer;
         return answers;
     }
     /// <summary>

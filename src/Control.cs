@@ -261,10 +261,10 @@ public class Control : MonoBehaviour, IComparer<PlayerData>
         }
         // Walks the turn order rather than the slot indices, so every playing player is placed
         // exactly once.
-        for (int i = 0, turnNum = 0; i < numOfPlayersPlaying; i++)
+        for (int i = 0, playerNum = 0; i < numOfPlayersPlaying; i++)
         {
-            spaceOccupancy[playerData[turnNum].boardPosition].Add(turnNum);
-            turnNum = getNextPlayerTurn(turnNum, false);
+            spaceOccupancy[playerData[playerNum].boardPosition].Add(playerNum);
+            playerNum = getNextPlayerTurn(playerNum, false);
         }
 
         for (int i = 0; i < 4; i++)
@@ -347,13 +347,13 @@ public class Control : MonoBehaviour, IComparer<PlayerData>
         {
             playerData[i] = null;
         }
-        var turnNum = 0;
+        var playerNum = 0;
         if (training)
         {
             for (var i = 0; i < numberOfPlayers; i++)
             {
-                playerData[turnNum] = new PlayerData(turnNum, true, CharacterChoices.Mario, HumanOrCPU.CPU, UnityEngine.Random.Range(0, 101));
-                turnNum = getNextPlayerTurn(turnNum, false);
+                playerData[playerNum] = new PlayerData(playerNum, true, CharacterChoices.Mario, HumanOrCPU.CPU, UnityEngine.Random.Range(0, 101));
+                playerNum = getNextPlayerTurn(playerNum, false);
             }
         }
         else
@@ -363,8 +363,8 @@ public class Control : MonoBehaviour, IComparer<PlayerData>
                 // A value of 0 in isPlaying marks a selected player.
                 if (DataContainer.data.isPlaying[i] == 0)
                 {
-                    playerData[turnNum] = new PlayerData(turnNum, DataContainer.data.isPlaying[i] == 0, (CharacterChoices)DataContainer.data.characterChoices[i], (HumanOrCPU)DataContainer.data.humanOrCPU[i], DataContainer.data.difficulty[i]);
-                    turnNum = getNextPlayerTurn(turnNum, false);
+                    playerData[playerNum] = new PlayerData(playerNum, DataContainer.data.isPlaying[i] == 0, (CharacterChoices)DataContainer.data.characterChoices[i], (HumanOrCPU)DataContainer.data.humanOrCPU[i], DataContainer.data.difficulty[i]);
+                    playerNum = getNextPlayerTurn(playerNum, false);
                 }
             }
         }
@@ -499,15 +499,15 @@ public class Control : MonoBehaviour, IComparer<PlayerData>
     public int playerNumToTurnNum(int playerNum)
     {
         var turnNum = 0;
-        var playerNumCopy = 0;
+        var playerAtTurn = 0;
         while (true)
         {
-            if (playerNumCopy == playerNum)
+            if (playerAtTurn == playerNum)
             {
                 return turnNum;
             }
             turnNum++;
-            playerNumCopy = getNextPlayerTurn(playerNumCopy, false);
+            playerAtTurn = getNextPlayerTurn(playerAtTurn, false);
         }
     }
 
@@ -589,16 +589,16 @@ public class Control : MonoBehaviour, IComparer<PlayerData>
     }
 
     /// <summary>
-    /// Checks the current space, then each position reached by using up to numBombos blue
+    /// Checks the current space, then each position reached by using up to numBlueMushrooms
     /// mushrooms, each moving 3 spaces. Reaching space 39 turns shine on for the rest of the walk.
     /// </summary>
     public bool starUsableLookFuture(int playerTurn)
     {
         var currentPos = playerData[playerTurn].boardPosition;
-        var numBombos = cardPiles.getAbsolute(playerTurn + "bluemushroom");
+        var numBlueMushrooms = cardPiles.getAbsolute(playerTurn + "bluemushroom");
         var usingShine = playerData[playerTurn].hasShine;
 
-        for (var i = 0; i <= numBombos; i++)
+        for (var i = 0; i <= numBlueMushrooms; i++)
         {
             if (starUsableLookFutureHelper(currentPos, playerTurn))
             {

@@ -125,13 +125,13 @@ public class EndControl : MonoBehaviour
     {
         if(sortedPlayerData[i].place == numPlayersPlaying)
         {
-            float first = Mathf.Abs(goalHeights[i]-startHeights[i]);
-            float second = Mathf.Abs(goalHeights[i] -
+            float totalRise = Mathf.Abs(goalHeights[i]-startHeights[i]);
+            float remainingRise = Mathf.Abs(goalHeights[i] -
                 pipeParts[i][0].anchoredPosition.y);
             // This is 0 at the start and 1 when the pipe reaches its goal, so the last-place
             // character rises from -120 to its goal height + 144 in step with the pipe. It is NaN
             // if the goal height equals the start height.
-            float rawChange = 1 - (second / first); 
+            float rawChange = 1 - (remainingRise / totalRise); 
             return Mathf.Lerp(-120, goalHeights[i] + 144,rawChange);
         }
         else

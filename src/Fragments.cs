@@ -600,25 +600,25 @@ public class Fragments : MonoBehaviour
         control.animationFragmentHandler.StartNext();
 
         //Find the last shop card that still has cards, and gather the cards after it onto it
-        int firstTrueCard = 0;
+        int lastNonEmptyCard = 0;
         for(int i = 4; i >= 0; i--)
         {
             if(control.cardPiles.getAbsolute(control.shopCards[i].name) > 0)
             {
-                firstTrueCard = i;
+                lastNonEmptyCard = i;
                 break;
             }
         }
         //Start at the card right after it and move it over
-        for (int i = firstTrueCard+1; i < 5; i++)
+        for (int i = lastNonEmptyCard+1; i < 5; i++)
         {
-            control.shopCards[i].transform.position = control.shopCards[firstTrueCard].transform.position;
+            control.shopCards[i].transform.position = control.shopCards[lastNonEmptyCard].transform.position;
             control.shopCards[i].setStackingEnabled(false);
         }
 
         // Collapses cards right to left, each onto the one before it. At i = 0 the target is
         // itself, so that pass ends at once.
-        for(int i = firstTrueCard; i >= 0; i--) //Now go through the list and bring the cards together
+        for(int i = lastNonEmptyCard; i >= 0; i--) //Now go through the list and bring the cards together
         {
             control.shopCards[i].setStackingEnabled(false);
             while(control.shopCards[i].transform.position != control.shopCards[Mathf.Max(0, i-1)].transform.position)
@@ -838,17 +838,17 @@ public class Fragments : MonoBehaviour
         bool ready = true;
 
         // check if there is any targets at all = if its even possible for this action to take place
-        int totalCoins = 0;
-        // totalCount counts players who can be robbed, not coins: each qualifying player adds 1.
+        int targetCount = 0;
+        // targetCount counts players who can be robbed: each qualifying player adds 1.
         for (int i = 0; i < 4; i++)
         {
             if(control.playerData[i].isPlaying && control.cardPiles.peekACard(i+"coin") > 0 && parms[0] != i)
             {
-                totalCoins++;
+                targetCount++;
             }
         }
         
-        if(totalCoins > 0)
+        if(targetCount > 0)
         {
             ready = false;
         }
@@ -860,7 +860,7 @@ public class Fragments : MonoBehaviour
         if (!ready)
         {
             // A single target is robbed without a prompt.
-            if (totalCoins == 1) //only one target available?
+            if (targetCount == 1) //only one target available?
             {
                 for (int i = 0; i < 4; i++)
                 {
@@ -1502,18 +1502,18 @@ public class Fragments : MonoBehaviour
     /// hit this turn. A first pass counts them, so the WaitUntilDone and the bind are added only
     /// once however many are hit.
     /// </summary>
-    private void DoFirePower(bool shouldDo, int parms1)
+    private void DoFirePower(bool shouldDo, int playerNum)
     {
         if (shouldDo)
         {
-            if (control.playerData[parms1].hasFireflowerPower)
+            if (control.playerData[playerNum].hasFireflowerPower)
             {
                 int totalCount = 0;
                 for (int i = 0; i < 4; i++)
                 {
-                    if (control.playerData[i].isPlaying && i != parms1)
+                    if (control.playerData[i].isPlaying && i != playerNum)
                     {
-                        if (control.playerData[parms1].boardPosition == control.playerData[i].boardPosition) //if at same space as someone
+                        if (control.playerData[playerNum].boardPosition == control.playerData[i].boardPosition) //if at same space as someone
                         {
                             if (control.playerData[i].vulnerableToFireflower && control.playerData[i].hitByFireYet == false)
                                 totalCount++;
@@ -1525,13 +1525,13 @@ public class Fragments : MonoBehaviour
                     control.animationFragmentHandler.EnqueueFragmentFront(WaitUntilDone, new int[] { });
                     // The bind groups everyone on the space so their knock-back moves are handled
                     // together.
-                    control.binds.AddBind(control.spaceOccupancy[control.playerData[parms1].boardPosition]);
+                    control.binds.AddBind(control.spaceOccupancy[control.playerData[playerNum].boardPosition]);
                 }
                 for (int i = 0; i < 4; i++)
                 {
-                    if (control.playerData[i].isPlaying && i != parms1)
+                    if (control.playerData[i].isPlaying && i != playerNum)
                     {
-                        if (control.playerData[parms1].boardPosition == control.playerData[i].boardPosition) //if at same space as someone
+                        if (control.playerData[playerNum].boardPosition == control.playerData[i].boardPosition) //if at same space as someone
                         {
                             if (control.playerData[i].vulnerableToFireflower && control.playerData[i].hitByFireYet == false)  //So you don't constantly get hit
                             {
@@ -1552,7 +1552,7 @@ public class Fragments : MonoBehaviour
                 if (totalCount > 0)
                 {
                     //Hide the halo after it causes a fall
-                    control.piecePositions[parms1].destroyHalo(false);
+                    control.piecePositions[playerNum].destroyHalo(false);
                 }
             }
         }
@@ -1573,8 +1573,8 @@ public class Fragments : MonoBehaviour
         if (gameEnding&&control.isTraining)
         {
             // the last player might still have coins and/or powerups
-            int previousPosition = control.playerData[control.getNextPlayerTurn(parms[0], true)].playerNum;
-            control.animationFragmentHandler.EnqueueFragmentFront(LoseAllPowerups, new int[] { previousPosition, 1 });
+            int lastPlayer = control.playerData[control.getNextPlayerTurn(parms[0], true)].playerNum;
+            control.animationFragmentHandler.EnqueueFragmentFront(LoseAllPowerups, new int[] { lastPlayer, 1 });
         }
 
         // NOT if game ending and not training, though

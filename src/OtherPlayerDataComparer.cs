@@ -64,10 +64,10 @@ public class OtherPlayerDataComparer : MonoBehaviour, IComparer<PlayerData> {
         }
         others.Sort(this);
         
-        List<int> ds = new List<int>();
-        foreach (PlayerData c in others) {
-            ds.Add(c.playerNum);
+        List<int> playerNums = new List<int>();
+        foreach (PlayerData pd in others) {
+            playerNums.Add(pd.playerNum);
         }
-        return ds;
+        return playerNums;
     }
 }

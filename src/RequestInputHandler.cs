@@ -429,9 +429,9 @@ public class RequestInputHandler : MonoBehaviour
 
         // Every option name has to match a GameObject with a Wiggle component, or this lookup
         // fails.
-        foreach (string wiggle in inputOptionList)
+        foreach (string optionName in inputOptionList)
         {
-            wiggleList.Add(GameObject.Find(wiggle).GetComponent(typeof(Wiggle)) as Wiggle);
+            wiggleList.Add(GameObject.Find(optionName).GetComponent(typeof(Wiggle)) as Wiggle);
         }
 
         globalInputType = type;
